@@ -137,6 +137,32 @@ namespace VCamWrapper
         }
 
         /// <summary>
+        /// Unadvises every remaining sink and releases the connection point, under the same lock as
+        /// add and remove; nothing when no sink was ever added.
+        /// </summary>
+        private void ReleaseSinks()
+        {
+            Monitor.Enter(this);
+            try
+            {
+                if (this.m_ConnectionPoint != null)
+                {
+                    foreach (_IVCamWrapEvents_SinkHelper helper in this.m_aEventSinkHelpers)
+                    {
+                        this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
+                    }
+                    Marshal.ReleaseComObject(this.m_ConnectionPoint);
+                    this.m_ConnectionPoint = null;
+                    this.m_aEventSinkHelpers = null;
+                }
+            }
+            finally
+            {
+                Monitor.Exit(this);
+            }
+        }
+
+        /// <summary>
         /// Detaches any remaining sinks, then skips finalization because there is nothing more to
         /// release.
         /// </summary>

@@ -17,6 +17,24 @@ namespace VCamWrapper
         /// </summary>
         [DispId(3)]
         public virtual extern void SendImage([In, MarshalAs(UnmanagedType.Interface), ComAliasName("stdole.IPictureDisp")] stdole.IPictureDisp pVal);
+        [DispId(4)]
+        public virtual extern bool Preview { get; set; }
+        public virtual extern event _IVCamWrapEvents_ErrorEventHandler Error;
+    }
+
+    [ComImport, Guid("8228A8B5-B518-4E1A-9B14-F36117521476"), CoClass(typeof(CVCamWrapClass))]
+    public interface CVCamWrap : IVCamWrap, _IVCamWrapEvents_Event
+    {
+    }
+
+    /// <summary>
+    /// Managed view of the outgoing interface; the runtime makes the provider named here when a
+    /// caller adds or removes an Error handler.
+    /// </summary>
+    [ComEventInterface(typeof(_IVCamWrapEvents), typeof(_IVCamWrapEvents_EventProvider)), ComVisible(false)]
+    public interface _IVCamWrapEvents_Event
+    {
+        event _IVCamWrapEvents_ErrorEventHandler Error;
     }
 
     /// <summary>
@@ -39,6 +57,8 @@ namespace VCamWrapper
         void StopVideo();
         [DispId(3)]
         void SendImage([In, MarshalAs(UnmanagedType.Interface), ComAliasName("stdole.IPictureDisp")] stdole.IPictureDisp pVal);
+        [DispId(4)]
+        bool Preview { get; set; }
     }
 
     /// <summary>
