@@ -39,14 +39,20 @@ namespace Stubs
 
         public void SendImage(stdole.IPictureDisp pVal)
         {
-            if (!this.video || pVal == null)
+            if (!this.video)
             {
-                this.ConnectionPoint.Error(this.video ? "SendImage: no picture" : "SendImage: the video is stopped");
-                return;
+                this.ConnectionPoint.Error("SendImage: the video is stopped");
             }
-            this.Frames++;
-            this.Width = pVal.Width;
-            this.Height = pVal.Height;
+            else if (pVal == null)
+            {
+                this.ConnectionPoint.Error("SendImage: no picture");
+            }
+            else
+            {
+                this.Frames++;
+                this.Width = pVal.Width;
+                this.Height = pVal.Height;
+            }
         }
 
         public void FindConnectionPoint(ref Guid riid, out IConnectionPoint ppCP)

@@ -77,6 +77,7 @@ public class EventProviderTests
     [Fact]
     public void DisposeUnadvisesEveryRemainingSink()
     {
+        // With nothing ever added there is nothing to release.
         ((IDisposable) this.Provider()).Dispose();
         _IVCamWrapEvents_Event events = this.Provider();
         events.Error += this.first;
