@@ -43,9 +43,7 @@ namespace VCamWrapper
         private void Init()
         {
             IConnectionPoint ppCP = null;
-            Guid guid = new Guid(new byte[] { 
-                0x2d, 0x8f, 0xd5, 0x5c, 0x11, 0, 0x58, 0x48, 0xa8, 0xe4, 0x12, 0xd3, 0x89, 0x35, 0x29, 0x27
-             });
+            Guid guid = typeof(_IVCamWrapEvents).GUID;
             // Looks up the connection point for the event interface through the container passed
             // to the constructor; this assumes the object implements IConnectionPointContainer and
             // exposes that interface.
