@@ -67,11 +67,9 @@ namespace AxVCamWrapper
       {
         throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("SendImage", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
       }
-      stdole.IPictureDisp temp1;
       // The Image is converted to an OLE IPictureDisp because the component's SendImage takes a
       // COM picture, not a managed Image.
-      temp1 = ((stdole.IPictureDisp)(System.Windows.Forms.AxHost.GetIPictureFromPicture(pVal)));
-      this.ocx.SendImage(temp1);
+      this.ocx.SendImage((stdole.IPictureDisp)(System.Windows.Forms.AxHost.GetIPictureFromPicture(pVal)));
     }
     
     protected override void CreateSink()

@@ -42,13 +42,11 @@ namespace VCamWrapper
 
         private void Init()
         {
-            IConnectionPoint ppCP = null;
             Guid guid = typeof(_IVCamWrapEvents).GUID;
             // Looks up the connection point for the event interface through the container passed
             // to the constructor; this assumes the object implements IConnectionPointContainer and
             // exposes that interface.
-            this.m_ConnectionPointContainer.FindConnectionPoint(ref guid, out ppCP);
-            this.m_ConnectionPoint = (IConnectionPoint) ppCP;
+            this.m_ConnectionPointContainer.FindConnectionPoint(ref guid, out this.m_ConnectionPoint);
             this.m_aEventSinkHelpers = new ArrayList();
         }
 
@@ -66,11 +64,9 @@ namespace VCamWrapper
                         this.Init();
                     }
                     _IVCamWrapEvents_SinkHelper helper = new _IVCamWrapEvents_SinkHelper();
-                    int pdwCookie = 0;
-                    // Advise is called before the cookie and delegate are stored; if it throws,
-                    // the helper is never added to the list, so remove cannot find it.
-                    this.m_ConnectionPoint.Advise(helper, out pdwCookie);
-                    helper.m_dwCookie = pdwCookie;
+                    // Advise is called before the delegate is stored; if it throws, the helper is
+                    // never added to the list, so remove cannot find it.
+                    this.m_ConnectionPoint.Advise(helper, out helper.m_dwCookie);
                     helper.m_ErrorDelegate = value;
                     this.m_aEventSinkHelpers.Add(helper);
                 }
